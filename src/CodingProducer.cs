@@ -1,7 +1,6 @@
 using System;
 using VALRELIO.Runtime.Common.Logging;
 using VALRELIO.Runtime.DataObject.Entity;
-using VALRELIO.Runtime.Common.Resource;
 using VALRELIO.Services.Coding.Biz;
 using VALRELIO.Services.Coding.Entities;
 using VALRELIO.Services.Coding.Engine.Management;
@@ -13,7 +12,6 @@ using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Services.Coding.Services;
 using VALRELIO.Org.Services;
 using VALRELIO.Org.Entities;
-using VALRELIO.Runtime.DataObject.Enums;
 
 
 namespace VALRELIO.Services.Coding.Engine

@@ -1,20 +1,14 @@
 using System;
 using VALRELIO.Runtime.DataObject.Entity;
-using VALRELIO.Runtime.DataObject.Query;
 using VALRELIO.Runtime.DataObject;
-using VALRELIO.Runtime.Core.Extension;
-using VALRELIO.Runtime.Core.Utils;
 using VALRELIO.Runtime.Common.Context;
 using VALRELIO.Services.Coding.Entities;
 using VALRELIO.Runtime.Metadata.Engine;
 using VALRELIO.Runtime.Metadata.Model.Entity;
 using VALRELIO.Runtime.Metadata.Model;
 using System.Linq.Expressions;
-using VALRELIO.Runtime.Metadata.Engine.Provider;
 
 using VALRELIO.Services.Coding.Biz;
-using VALRELIO.Services.Coding.Biz.IService;
-using VALRELIO.Org.Biz.IService;
 using VALRELIO.Runtime.Biz;
 using VALRELIO.Org.Entities;
 
