@@ -30,7 +30,7 @@ namespace VALRELIO.Runtime.Biz.Service
 
         public T GetEntity(long id)
         {
-            return (T)MemoryStore.Select(typeof(T), row => KeyOf(row) == id).FirstOrDefault();
+            return (T)MemoryStore.Select(typeof(T), rows => rows.Where(row => KeyOf(row) == id)).FirstOrDefault();
         }
 
         public IList<T> GetEntityList(Criteria criteria)
@@ -56,10 +56,6 @@ namespace VALRELIO.Runtime.Biz.Service
             MemoryStore.WithTable(typeof(T), table =>
             {
                 int index = table.FindIndex(row => KeyOf(row) == KeyOf(entity));
-                if (index < 0)
-                {
-                    throw new InvalidOperationException(typeof(T).Name + " " + KeyOf(entity) + " is not stored");
-                }
                 table[index] = entity.Clone();
                 return index;
             });
@@ -84,11 +80,6 @@ namespace VALRELIO.Runtime.Biz.Service
             {
                 tables.Clear();
             }
-        }
-
-        internal static List<BaseEntity> Select(Type type, Func<BaseEntity, bool> filter)
-        {
-            return Select(type, rows => rows.Where(filter));
         }
 
         internal static List<BaseEntity> Select(Type type, Func<IEnumerable<BaseEntity>, IEnumerable<BaseEntity>> query)
