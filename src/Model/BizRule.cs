@@ -40,7 +40,7 @@ namespace VALRELIO.Services.Coding.Engine.Model
             // final code.
             IEnumerable<BizSection> sections = rule.Sections.OrderBy(section => section.SectionNum).Select(section =>
             {
-                BizSection bizSection = SectionFactoty.GetInstance(section.SectionType);
+                BizSection bizSection = SectionFactory.GetInstance(section.SectionType);
                 bizSection.FillCommonData(rule, entityInstance, context, section);
                 return bizSection;
             });

@@ -7,7 +7,7 @@ namespace VALRELIO.Services.Coding.Engine.Utils
     /// <summary>
     /// 编码段工厂
     /// </summary>
-    static class SectionFactoty
+    static class SectionFactory
     {
         /// <summary>
         /// 取编码段对应的Biz对象
