@@ -89,8 +89,6 @@ namespace VALRELIO.Services.Coding.Engine.Model
         /// <returns></returns>
         public override string GetCoding()
         {
-            string coding = null;
-
             object value = null;
             if (hasAttribute)
             {
@@ -113,9 +111,7 @@ namespace VALRELIO.Services.Coding.Engine.Model
             }
 
             //根据子序列当前值获取编码
-            coding = GetSequenceCoding(sequenceValue);
-
-            return coding;
+            return GetSequenceCoding(sequenceValue);
         }
 
         /// <summary>
@@ -267,12 +263,10 @@ namespace VALRELIO.Services.Coding.Engine.Model
         /// <returns></returns>
         private string GetSequenceCoding(long value)
         {
-            StringBuilder sb = ConvetDigit(value);
+            StringBuilder sb = ConvertDigit(value);
 
             //处理Placeholder
-            string coding = DealPlaceholder(sb);
-
-            return coding;
+            return DealPlaceholder(sb);
         }
 
         /// <summary>
@@ -280,7 +274,7 @@ namespace VALRELIO.Services.Coding.Engine.Model
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        private StringBuilder ConvetDigit(long value)
+        private StringBuilder ConvertDigit(long value)
         {
             StringBuilder sb = new StringBuilder();
 
@@ -292,12 +286,11 @@ namespace VALRELIO.Services.Coding.Engine.Model
             else
             {
                 bool changeToFinance = (sequenceType == SequenceType.financecase);
-                char[] charArray1 = { '零', '一', '二', '三', '四', '五', '六', '七', '八', '九' };
-                char[] charArray2 = { '零', '壹', '贰', '叁', '肆', '伍', '陆', '柒', '捌', '玖' };
+                char[] chineseDigits = { '零', '一', '二', '三', '四', '五', '六', '七', '八', '九' };
+                char[] financeDigits = { '零', '壹', '贰', '叁', '肆', '伍', '陆', '柒', '捌', '玖' };
 
-                string tempStr = value.ToString();
-                char[] chars = tempStr.ToCharArray();
-                char[] workingChars = changeToFinance ? charArray2 : charArray1;
+                char[] chars = value.ToString().ToCharArray();
+                char[] workingChars = changeToFinance ? financeDigits : chineseDigits;
 
                 for (int i = 0; i <= chars.Length - 1; i++)
                 {
@@ -310,7 +303,6 @@ namespace VALRELIO.Services.Coding.Engine.Model
 
         private string DealPlaceholder(StringBuilder sb)
         {
-            string str = null;
             //位数不够的情况
             if (sb.Length < length && placeholder != null && placeholder.Length == 1)
             {
@@ -327,9 +319,7 @@ namespace VALRELIO.Services.Coding.Engine.Model
                 }
             }
 
-            str = sb.ToString();
-
-            return str;
+            return sb.ToString();
         }
 
         /// <summary>
