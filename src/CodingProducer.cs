@@ -52,9 +52,6 @@ namespace VALRELIO.Services.Coding.Engine
 
             logger.WriteTraceLog(LogLevel.Information, logMessage);
 
-            //返回的编码
-            string resultCoding = null;
-
             //根据部门typeName检索编码规则
             CodingRule rule = RuleRetrieval.RetrieveCodingRule(deptID, entityName);
 
@@ -63,7 +60,7 @@ namespace VALRELIO.Services.Coding.Engine
             logger.WriteTraceLog(LogLevel.Information, logMessage);
 
             //根据编码规则获取编码
-            resultCoding = GetCoding(rule, instance);
+            string resultCoding = GetCoding(rule, instance);
 
             logMessage = LogMsg.End(logID, resultCoding);
 
@@ -88,9 +85,6 @@ namespace VALRELIO.Services.Coding.Engine
 
             logger.WriteTraceLog(LogLevel.Information, logMessage);
 
-            //返回的编码
-            string resultCoding = null;
-
             //根据编码规则代号获取编码规则
             CodingRule rule = RuleRetrieval.RetrieveByCoding(ruleCoding);
 
@@ -98,7 +92,7 @@ namespace VALRELIO.Services.Coding.Engine
             logger.WriteTraceLog(LogLevel.Information, logMessage);
 
             //根据编码规则获取编码
-            resultCoding = GetCoding(rule, instance);
+            string resultCoding = GetCoding(rule, instance);
 
             logMessage = LogMsg.End(logID, resultCoding);
 
@@ -119,8 +113,7 @@ namespace VALRELIO.Services.Coding.Engine
             SessionContext context = DataContextManager.SessionContext;
             IBizRule bizRule = new BizRule();
             bizRule.FillData(ruleEntity, instance, context);
-            string coding = bizRule.GetCoding();
-            return coding;
+            return bizRule.GetCoding();
         }
 
     }

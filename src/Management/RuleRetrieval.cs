@@ -46,7 +46,6 @@ namespace VALRELIO.Services.Coding.Engine.Management
         /// <returns></returns>
         public static CodingRule RetrieveByCoding(string ruleCoding)
         {
-            CodingRule rule = null;
             ICodingRuleService service = ServiceFactory.GetService<ICodingRuleService>();
 
             Criteria criteria = new Criteria();
@@ -63,9 +62,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
             }
 
             // Reloaded by ID so the rule comes back as a full entity, not just the list row.
-            rule = service.GetEntity(codingRules[0].CodingRuleId);
-
-            return rule;
+            return service.GetEntity(codingRules[0].CodingRuleId);
         }
 
         /// <summary>
@@ -76,8 +73,6 @@ namespace VALRELIO.Services.Coding.Engine.Management
         /// <returns></returns>
         static CodingRule RetrieveFromBiz(long deptID, string entityName)
         {
-            CodingRule rule = null;
-
             IList rules = GetRulesFromBiz(deptID, entityName);
 
             if (rules == null || rules.Count == 0)
@@ -109,9 +104,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
 
             //根据编码规则编号
             ICodingRuleService codingService = ServiceFactory.GetService<ICodingRuleService>();
-                rule = codingService.GetEntity(codingRuleID);
-
-            return rule;
+            return codingService.GetEntity(codingRuleID);
 
         }
 
@@ -122,8 +115,6 @@ namespace VALRELIO.Services.Coding.Engine.Management
         /// <returns></returns>
         static CodingRule RetrieveFromModule(string entityName)
         {
-            CodingRule rule = null;
-
             IList rules = GetRulesFromModule(entityName);
 
             // GetRulesFromModule never returns null, so only the empty case is checked.
@@ -155,9 +146,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
             long codingRuleID = applyRule.CodingRuleId;
 
             ICodingRuleService codingService = ServiceFactory.GetService<ICodingRuleService>();
-                rule = codingService.GetEntity(codingRuleID);
-
-            return rule;
+            return codingService.GetEntity(codingRuleID);
 
         }
 
@@ -212,8 +201,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
             // Descending level puts the deepest (nearest) department first.
             criteria.AddSort("ApplyDept_NodeLevel", false);
 
-            IList rules = ruleService.GetEntityList(criteria);
-            return rules;
+            return ruleService.GetEntityList(criteria);
         }
 
         /// <summary>
@@ -239,7 +227,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
             }
 
             //拼接实体过滤条件
-            Filter entityFilter = Filter.IsNull("MTU_FullCode"); ;
+            Filter entityFilter = Filter.IsNull("MTU_FullCode");
 
             foreach (string curTypeName in entityNameList)
             {
@@ -265,9 +253,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
             // Descending MTU_Level puts the most specific module first.
             criteria.AddSort("MTU_Level", false);
 
-            IList rules = ruleService.GetEntityList(criteria);
-
-            return rules;
+            return ruleService.GetEntityList(criteria);
         }
     }
 }

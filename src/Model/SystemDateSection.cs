@@ -24,8 +24,7 @@ namespace VALRELIO.Services.Coding.Engine.Model
         public override string GetCoding()
         {
             // Uses the server's local clock and current culture.
-            string dateString = DateTime.Now.ToString(dateFormat);
-            return dateString;
+            return DateTime.Now.ToString(dateFormat);
         }
     }
 }

@@ -93,9 +93,7 @@ namespace VALRELIO.Services.Coding.Engine.Utils
 			}
 
 			// A null DeptID converts to 0.
-			long deptID = Convert.ToInt64(orgContext.GetValue("DeptID"));
-
-			return deptID;
+			return Convert.ToInt64(orgContext.GetValue("DeptID"));
 		}
 
 		/// <summary>
@@ -104,8 +102,7 @@ namespace VALRELIO.Services.Coding.Engine.Utils
 		/// <returns>当前登录用户ID(编码)</returns>
 		public static string GetCurrentUserID()
 		{
-			SessionContext context = DataContextManager.SessionContext;
-			return context.UserID;
+			return DataContextManager.SessionContext.UserID;
 		}
 	}
 }
