@@ -14,9 +14,9 @@ namespace VALRELIO.Services.Coding.Engine.Tests
     public class JobTests : PlatformTest
     {
         [Fact]
-        public void J1_CodesByDepartmentAndTracesTheRequestUnderOneGuid()
+        public void CodesByDepartmentAndTracesTheRequestUnderOneGuid()
         {
-            ApplyToDept(Rule("J1", Fixed("SO", "-"), Fixed("X")), 123, 3);
+            ApplyToDept(Rule("SO", Fixed("SO", "-"), Fixed("X")), 123, 3);
             TextWriter console = Console.Error;
             StringWriter log = new StringWriter();
             Console.SetError(log);
@@ -36,7 +36,7 @@ namespace VALRELIO.Services.Coding.Engine.Tests
         }
 
         [Fact]
-        public void J2_CodesByRuleCode()
+        public void CodesByRuleCode()
         {
             Rule("A", Fixed("A"));
             Rule("B", Fixed("B"));
@@ -45,9 +45,9 @@ namespace VALRELIO.Services.Coding.Engine.Tests
         }
 
         [Fact]
-        public void J3_JoinsEachKindOfSectionInSectionNumOrder()
+        public void JoinsEachKindOfSectionInSectionNumOrder()
         {
-            Rule("J3",
+            Rule("SECTIONS",
                 new Section { SectionNum = 3, SectionType = SectionType.systemdate, DateFormat = new DateFormat { Value = "yyyy" }, Separator = "." },
                 new Section { SectionNum = 1, SectionType = SectionType.fixvalue, FixValue = "F", Separator = "." },
                 new Section { SectionNum = 2, SectionType = SectionType.systemvalue, SystemValue = SystemValue.deptid, Separator = "." },
@@ -55,27 +55,27 @@ namespace VALRELIO.Services.Coding.Engine.Tests
                 new Section { SectionNum = 5, SectionType = SectionType.attribute, AttributeFullPath = "Customer.Code", Separator = "." },
                 new Section { SectionNum = 6, SectionType = SectionType.attribute, AttributeFullPath = "OrderDate", AttributeFormat = "yyyyMM" });
             Order order = new Order { OrderDate = new DateTime(2025, 3, 9), Customer = new Customer { Code = "C7" } };
-            Assert.Equal("F.123." + DateTime.Now.Year + ".bob.C7.202503", Code("J3", order));
+            Assert.Equal("F.123." + DateTime.Now.Year + ".bob.C7.202503", Code("SECTIONS", order));
         }
 
         [Fact]
-        public void J4_SequenceGoesOnFromTheStoredCounter()
+        public void SequenceGoesOnFromTheStoredCounter()
         {
-            Rule("J4", Fixed("N"), new Section { SectionType = SectionType.sequence, Length = 4, MinValue = 1, StepValue = 1, Placeholder = "0" });
-            Assert.Equal("N0001", Code("J4"));
-            Assert.Equal("N0002", Code("J4"));
+            Rule("SEQ", Fixed("N"), new Section { SectionType = SectionType.sequence, Length = 4, MinValue = 1, StepValue = 1, Placeholder = "0" });
+            Assert.Equal("N0001", Code("SEQ"));
+            Assert.Equal("N0002", Code("SEQ"));
         }
 
         [Fact]
-        public void J5_ExpressionsReadAnAttributeAndTheTypesExtensionData()
+        public void ExpressionsReadAnAttributeAndTheTypesExtensionData()
         {
             EntityInfo info = new EntityInfo();
             info.ExtData.SetValue("PREFIX", "PRE");
             MetadataEngineFactory.Engine.AddObject(typeof(Order).FullName, info);
-            Rule("J5",
+            Rule("EXPR",
                 new Section { SectionType = SectionType.expression, Expression = "GetExtension(\"PREFIX\")", Separator = "-" },
                 new Section { SectionType = SectionType.expression, Expression = "GetAttribute(\"Code\")" });
-            Assert.Equal("PRE-A1", Code("J5", new Order { Code = "A1" }));
+            Assert.Equal("PRE-A1", Code("EXPR", new Order { Code = "A1" }));
         }
 
         [Fact]
