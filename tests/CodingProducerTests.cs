@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VALRELIO.Services.Coding.Engine.Tests
 {
-    public class JobTests : PlatformTest
+    public class CodingProducerTests : PlatformTest
     {
         [Fact]
         public void CodesByDepartmentAndTracesTheRequestUnderOneGuid()
