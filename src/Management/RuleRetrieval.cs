@@ -160,7 +160,7 @@ namespace VALRELIO.Services.Coding.Engine.Management
         {
             //取组织机构
             IDeptService deptService = ServiceFactory.GetService<IDeptService>();
-            Org.Entities.Dept dept = deptService.GetEntity(deptID);
+            Dept dept = deptService.GetEntity(deptID);
 
             if (dept == null)
             {
